@@ -141,10 +141,11 @@ namespace AT89C2051Programmer
 								{
 									s = "Verify error at address " + (address+i).ToString("X4");
 									Utils.SetControlPropertyValue(fileContentsText, "Text", s);
-									// Setting mode to 0 stops further comparisons in this chunk,
-									// so only the first mismatch is reported.
+									// Only the first mismatch is reported: reading stops here, so
+									// neither the next chunk nor the end of the read replaces it.
 									mode = 0;
 									sendCommand(0x13);
+									return;
 								}
 							}
 						}
@@ -378,7 +379,7 @@ namespace AT89C2051Programmer
 					}
 				}
 				byte x = 0;
-				for (int i=1; i<recString.Length; i += 2)
+				for (int i=1; i+1<recString.Length; i += 2)
 				{
 					x += Convert.ToByte(recString.Substring(i, 2), 16);
 				}
@@ -410,6 +411,11 @@ namespace AT89C2051Programmer
 						memSize = address + recLength;
 					}
 				}
+			}
+			if (memSize > 2048)
+			{
+				MessageBox.Show("Hex file extends beyond memory size (2048 bytes)", "Hex file format error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
 			}
 			// The buffer is reset so bytes not covered by the file read as erased.
 			for (int i=0; i<2048; i++)

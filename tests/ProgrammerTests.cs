@@ -213,6 +213,7 @@ public class ProgrammerTests : IDisposable
 	[InlineData(":00000001FF\n;00000001FF\n", "Hex file format error: Line 2 of file does not start with a colon")]
 	[InlineData(":00000001ff\n", "Hex file format error: Line 1 of file contains non-hex character(s)")]
 	[InlineData(":00000001FE\n", "Hex file format error: Line 1 of file has bad checksum")]
+	[InlineData(":04001000AABBCCDDE\n", "Hex file format error: Line 1 of file has bad checksum")]
 	[InlineData(":01000000FF\n", "Hex file format error: Line 1 of file is wrong length for byte count")]
 	[InlineData(":020000020102F9\n", "Hex file is not a I8HEX file: Line 1 of file has record type 2")]
 	[InlineData(":1007F80001010101010101010101010101010101E1\n", "Hex file format error: Hex file extends beyond memory size (2048 bytes)")]
@@ -270,6 +271,10 @@ public class ProgrammerTests : IDisposable
 		Load(":10000000000102030405060708090A0B0C0D0E0F78\n:04001000AAEE000054\n:00000001FF\n");
 		Chip("verifyButton");
 		Assert.Equal("Verify error at address 0011", Text);
+		// A mismatch in the last chunk is not replaced by the end of the read.
+		Load(Program20.Replace(":00000001FF", ":1007F00055555555555555555555555555555555A9\n:00000001FF"));
+		Chip("verifyButton");
+		Assert.Equal("Verify error at address 07F0", Text);
 	}
 
 	[Fact]
