@@ -431,11 +431,6 @@ namespace AT89C2051Programmer
 					int address = Convert.ToInt32(recString.Substring(3, 4), 16);
 					for (int i=0; i<recLength; i++)
 					{
-						if ((address + i)>2047)
-						{
-							MessageBox.Show("Hex file extends beyond memory size (2048 bytes)", "Hex file format error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-							return;
-						}
 						chipMem[address+i] = Convert.ToByte(recString.Substring(9+(2*i), 2), 16);
 					}
 				}
