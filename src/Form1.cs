@@ -277,10 +277,9 @@ namespace AT89C2051Programmer
 		{
 			byte[] sBuffer = new byte[1];
 			sBuffer[0] = command;
-			SerialPortForm.callbackDelegate r = new SerialPortForm.callbackDelegate(serialCallback);
 			// Every command is a single byte, with the same timeout and the shared response
 			// handler.
-			sForm.send(sBuffer, 1000, r);
+			sForm.send(sBuffer, 1000, serialCallback);
 		}
 		
 		private void readSignatureButton_Click(object sender, EventArgs e)
@@ -518,8 +517,7 @@ namespace AT89C2051Programmer
 				sBuffer[2+i] = chipMem[address+i];
 			}
 			address += 16;
-			SerialPortForm.callbackDelegate r = new SerialPortForm.callbackDelegate(serialCallback);
-			sForm.send(sBuffer, 1000, r);
+			sForm.send(sBuffer, 1000, serialCallback);
 		}
 		
 		private void writeProgramButton_Click(object sender, EventArgs e)
