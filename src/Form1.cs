@@ -486,7 +486,7 @@ namespace AT89C2051Programmer
 				{
 					nonBlank--;
 				}
-				StreamWriter sr = new StreamWriter(saveFileDialog.FileName, false);
+				StreamWriter sw = new StreamWriter(saveFileDialog.FileName, false);
 				for (int offset = 0; offset < nonBlank; offset += 16)
 				{
 					// Full 16-byte records, then a shorter last one. For example, 20 used bytes
@@ -497,11 +497,11 @@ namespace AT89C2051Programmer
 					{
 						recString += chipMem[i].ToString("X2");
 					}
-					sr.WriteLine(addChecksum(recString));
+					sw.WriteLine(addChecksum(recString));
 				}
-				sr.WriteLine(addChecksum(":00000001"));
-				sr.Flush();
-				sr.Close();
+				sw.WriteLine(addChecksum(":00000001"));
+				sw.Flush();
+				sw.Close();
 			}
 		}
 		
